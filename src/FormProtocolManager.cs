@@ -6,6 +6,7 @@ namespace ProtocolServer
     using System.IO;
     using System.Windows.Forms;
     using System.Drawing;
+    using System.Globalization;
     using ProtocolServer.Code;
     using System.Linq;
     /// <summary>
@@ -134,7 +135,7 @@ namespace ProtocolServer
                        {
                            // Walking backwards with i-- after Remove keeps the index on the
                            // shifted next char, so "1 234" (N0 with a space group separator)
-                           // becomes "1234" before Int32.Parse.
+                           // becomes "1234" before the parse.
                            if (Char.IsWhiteSpace(xF, i))
                                xF = xF.Remove(i--, 1);
                        }
@@ -144,10 +145,10 @@ namespace ProtocolServer
                             if (Char.IsWhiteSpace(yF, i))
                                 yF = yF.Remove(i--, 1);
                         }
-                       // Int32.Parse fails on sizes above Int32.MaxValue and on separators that
-                       // are not whitespace, such as a comma group separator.
-                       int xValue = Int32.Parse(xF);
-                       int yValue = Int32.Parse(yF);
+                       // Other group separators, such as a comma, are allowed by the parse, which
+                       // uses the culture that wrote the size with N0.
+                       long xValue = Int64.Parse(xF, NumberStyles.AllowThousands);
+                       long yValue = Int64.Parse(yF, NumberStyles.AllowThousands);
                        if (xValue < yValue) result = -1;
                        else if (xValue > yValue) result = 1; 
                        break;
@@ -249,6 +250,66 @@ namespace ProtocolServer
                 View = (View)(((int)View + 1) % 5);
 
             base.OnMouseDown(e); 
+        }
+    }
+
+    /// <summary>
+    /// Открытие протокола: список файлов каталога протоколов по выбранному расширению
+    /// </summary>
+    class FormProtocolManager : Form
+    {
+        ComboBox cbFileExtensions = new ComboBox();
+        FilesListTree filesListTree;
+
+        /// <summary>
+        /// Полный путь выбранного файла
+        /// </summary>
+        public string FileName { get; private set; }
+
+        public FormProtocolManager(string directory)
+        {
+            Text = "Открыть протокол";
+            Size = new Size(640, 420);
+            StartPosition = FormStartPosition.CenterParent;
+            MinimizeBox = false;
+            ShowInTaskbar = false;
+
+            FileExtensions fileExtensions = new FileExtensions();
+            fileExtensions.Add(new FileExtension("Протоколы (*.zpr)", "*.zpr"));
+            fileExtensions.Add(new FileExtension("Ответы (*.otv)", "*.otv"));
+            fileExtensions.Add(new FileExtension("Все файлы (*.*)", "*.*"));
+            cbFileExtensions.DropDownStyle = ComboBoxStyle.DropDownList;
+            cbFileExtensions.Dock = DockStyle.Top;
+            cbFileExtensions.DisplayMember = "Text";
+            cbFileExtensions.ValueMember = "Value";
+            cbFileExtensions.DataSource = fileExtensions;
+
+            filesListTree = new FilesListTree(cbFileExtensions);
+            filesListTree.Dock = DockStyle.Fill;
+            filesListTree.MultiSelect = false;
+            filesListTree.ItemActivate += new EventHandler(Open);
+
+            Button open = new Button();
+            open.Text = "Открыть";
+            open.Dock = DockStyle.Bottom;
+            open.Click += new EventHandler(Open);
+
+            Controls.Add(filesListTree);
+            Controls.Add(cbFileExtensions);
+            Controls.Add(open);
+
+            Load += delegate
+            {
+                filesListTree.Directory = directory;
+                cbFileExtensions.SelectedIndexChanged += delegate { filesListTree.Directory = directory; };
+            };
+        }
+
+        private void Open(object sender, EventArgs e)
+        {
+            if (filesListTree.SelectedItems.Count == 0) return;
+            FileName = Path.Combine(filesListTree.Directory, filesListTree.SelectedItems[0].Text);
+            DialogResult = DialogResult.OK;
         }
     }
 } // END ProtocolServer

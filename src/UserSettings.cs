@@ -102,9 +102,10 @@ namespace ProtocolServer
 
             try
             {
-                // Resolved against the startup folder. File.Create overwrites any existing file. A
-                // failure is shown to the user rather than thrown.
-                using (FileStream fileWrite = File.Create(Path.Combine(Application.StartupPath.Trim(), nameSettings)))
+                // Resolved against the current working directory, where the constructor reads it.
+                // File.Create overwrites any existing file. A failure is shown to the user rather
+                // than thrown.
+                using (FileStream fileWrite = File.Create(nameSettings))
                 {
                     fileWrite.Write(buffer, 0, buffer.Length);
                     fileWrite.Flush();

@@ -244,7 +244,7 @@ namespace SerializeServer
 			dv.Sort = "ID ASC";
 			int index = dv.Find(keyID);
 			DataTable customers = resultDS.Tables["Customers"];
-			DataRow customersRow = customers.Rows[index];
+			DataRow customersRow = dv[index].Row;
 			
 			customersRow["ELAPSED1"] = (int)data.HashTable["ELAPSED1"];
 			customersRow["ELAPSED2"] = (int)data.HashTable["ELAPSED2"];
@@ -502,7 +502,7 @@ namespace SerializeServer
 				int index = dv.Find(id);
 				
 				DataTable customers = ds.Tables["Customers"];
-				DataRow row = customers.Rows[index];
+				DataRow row = dv[index].Row;
 				for (int i = 0; i < customers.Columns.Count; i++)
 				{
 					result.Add(customers.Columns[i].ColumnName.ToUpper(), row[i]);
