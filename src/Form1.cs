@@ -72,6 +72,7 @@ namespace ProtocolServer
         {
             DataSet ds = LoadSchemaCustomers();
             ds.ReadXml(fileName);
+            ds.AcceptChanges();
             ds.Tables["Customers"].RowChanged += delegate { customersChanged = true; };
             lock (LockCriticalSection.Locker)
             {
@@ -205,6 +206,11 @@ namespace ProtocolServer
             if (ds == null) return;
             using (FormResult form = new FormResult())
             {
+                // Mono does not fill in the defaults (font, colours) of a DefaultCellStyle set
+                // without them, as .NET does: they are taken from a new grid's style.
+                DataGridViewCellStyle style = new DataGridView().DefaultCellStyle;
+                style.ApplyStyle(form.DataGridResult.DefaultCellStyle);
+                form.DataGridResult.DefaultCellStyle = style;
                 form.Text = ReportDetails.Decision(ds);
                 form.DataGridResult.DataSource = ds.Tables["ResultTable"];
                 form.ShowDialog(this);
@@ -291,7 +297,7 @@ namespace ProtocolServer
         private void ShowDialog(string title, Control content)
         {
             content.Dock = DockStyle.Fill;
-            using (Form form = new Form { Text = title, Size = new Size(800, 600), StartPosition = FormStartPosition.CenterParent, ShowInTaskbar = false, MinimizeBox = false })
+            using (Form form = new Form { Text = title, Size = new Size(800, 450), StartPosition = FormStartPosition.CenterParent, ShowInTaskbar = false, MinimizeBox = false })
             {
                 form.Controls.Add(content);
                 form.ShowDialog(this);
