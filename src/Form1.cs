@@ -90,9 +90,18 @@ namespace ProtocolServer
         private void ShowCustomers()
         {
             customersChanged = false;
+            dataGridView.DataSource = CustomersCopy();
+        }
+
+        /// <summary>
+        /// Копия Customers открытого протокола (пустого, если протокол не открыт), снятая под
+        /// замком сервера
+        /// </summary>
+        private DataTable CustomersCopy()
+        {
             lock (LockCriticalSection.Locker)
             {
-                dataGridView.DataSource = CurrentDS.Tables["Customers"].Copy();
+                return (CurrentDS ?? LoadSchemaCustomers()).Tables["Customers"].Copy();
             }
         }
 
@@ -189,12 +198,7 @@ namespace ProtocolServer
         private void printProtocolItem_Click(object sender, EventArgs e)
         {
             if (CurrentDS == null) return;
-            DataTable customers;
-            lock (LockCriticalSection.Locker)
-            {
-                customers = CurrentDS.Tables["Customers"].Copy();
-            }
-            using (FormReportCustomers form = new FormReportCustomers(customers))
+            using (FormReportCustomers form = new FormReportCustomers(CustomersCopy()))
             {
                 form.ShowDialog(this);
             }
@@ -226,14 +230,9 @@ namespace ProtocolServer
 
         private void repeatersItem_Click(object sender, EventArgs e)
         {
-            DataTable customers;
-            lock (LockCriticalSection.Locker)
-            {
-                customers = (CurrentDS ?? LoadSchemaCustomers()).Tables["Customers"].Copy();
-            }
             try
             {
-                ShowTable("Повторные кандидаты", new CheckRepeaters().CheckCurrentProtocol(customers, settings, DateTime.Now));
+                ShowTable("Повторные кандидаты", new CheckRepeaters().CheckCurrentProtocol(CustomersCopy(), settings, DateTime.Now));
             }
             catch (ApplicationException ex)
             {
