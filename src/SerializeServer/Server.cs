@@ -1,6 +1,8 @@
 using System;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
+using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.Collections;
 using System.Collections.Generic;
@@ -124,6 +126,7 @@ namespace SerializeServer
 						readerStream.Flush();
 						
 						BinaryFormatter myBinaryFormatter = new BinaryFormatter();
+						myBinaryFormatter.Binder = new TransportBinder();    // только типы сообщений терминала
 						
 						// Десериализуем данные
 						DataTransport data;
@@ -184,14 +187,23 @@ namespace SerializeServer
 						}
 						
 						// Сериализуем данные
-						writerStream = myClient.GetStream();
-						writerStream.Flush();
-						myBinaryFormatter = new BinaryFormatter();
-						myBinaryFormatter.Serialize(writerStream, data);
-						
-						readerStream.Close();
-						writerStream.Close();
-						myClient.Close();
+						try
+						{
+							writerStream = myClient.GetStream();
+							writerStream.Flush();
+							myBinaryFormatter = new BinaryFormatter();
+							myBinaryFormatter.Serialize(writerStream, data);
+						}
+						catch
+						{
+							// Ответ не дошёл (терминал отключился): сервер обслуживает следующих
+						}
+						finally
+						{
+							readerStream.Close();
+							writerStream.Close();
+							myClient.Close();
+						}
 					}
 				}
 			}
@@ -556,6 +568,32 @@ namespace SerializeServer
 			}
 			
 			return( dataTransport1 );
+		}
+	}
+	
+	/// <summary>
+	/// Допускает при чтении запроса терминала только типы, из которых состоит DataTransport
+	/// </summary>
+	sealed class TransportBinder : SerializationBinder
+	{
+		private static readonly Type[] types = {
+			typeof(DataTransport), typeof(TaskRecord), typeof(Command), typeof(Categor), typeof(ExamResult),
+			typeof(Hashtable), typeof(List<Hashtable>), typeof(IComparer), typeof(IHashCodeProvider), typeof(IEqualityComparer),
+			typeof(DataTable), typeof(Version),                      // DataTable пишет версию своего формата
+			Type.GetType("System.UnitySerializationHolder")          // так сериализуется DBNull в полях кандидата
+		};
+		
+		public override Type BindToType(string assemblyName, string typeName)
+		{
+			string assembly = new AssemblyName(assemblyName).Name;
+			foreach (Type type in types)
+			{
+				if (type.FullName == typeName && type.Assembly.GetName().Name == assembly)
+				{
+					return type;
+				}
+			}
+			throw new SerializationException(typeName);
 		}
 	}
 }

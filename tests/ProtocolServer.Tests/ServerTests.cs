@@ -170,7 +170,7 @@ namespace ProtocolServer.Tests
             DataSet sent = new DataSet();
             sent.Tables.Add(answers);
             Protocols.AddAnswers(sent, 5, 20, 2);
-            Hashtable info = new Hashtable { { "FILENAME", fixture.Form.CurrentFile }, { "ELAPSED1", 700 }, { "ELAPSED2", 0 } };
+            Hashtable info = new Hashtable { { "FILENAME", fixture.Form.CurrentFile }, { "ELAPSED1", 700 }, { "ELAPSED2", 0 }, { "BIRTH", DBNull.Value } };
 
             DataTransport reply = Send(new DataTransport { Command = Command.SetResult, IdCustomer = 5, Table = answers, HashTable = info, Result = ExamResult.Pass });
 
@@ -204,6 +204,21 @@ namespace ProtocolServer.Tests
         public void UnknownCommandGetsErrorAndServerGoesOn()
         {
             Assert.Equal(Command.Error, Send(new DataTransport { Command = Command.Error }).Command);
+            Assert.Equal(Command.GetExamInfo, Send(new DataTransport { Command = Command.GetExamInfo }).Command);
+        }
+
+        [Fact]
+        public void ForeignTypesAndTerminalsLeavingEarlyDoNotStopTheServer()
+        {
+            // a type that no terminal message holds is not read: no answer
+            Hashtable foreign = new Hashtable { { "URI", new Uri("http://localhost/") } };
+            Assert.ThrowsAny<SystemException>(() => Send(new DataTransport { Command = Command.GetExamInfo, HashTable = foreign }));
+
+            // the terminal leaves before the reply
+            using (TcpClient client = new TcpClient("127.0.0.1", 12000))
+            {
+                new BinaryFormatter().Serialize(client.GetStream(), new DataTransport { Command = Command.FillTasks });
+            }
             Assert.Equal(Command.GetExamInfo, Send(new DataTransport { Command = Command.GetExamInfo }).Command);
         }
     }
