@@ -41,6 +41,7 @@ namespace ProtocolServer
                 this.crystalReportViewer.ShowGroupTreeButton = false;
                 this.crystalReportViewer.ShowExportButton = false;
                 this.crystalReportViewer.ReportSource = this.document;
+                this.crystalReportViewer.Disposed += delegate { this.document.Close(); };
                 ViewerTabs(crystalReportViewer, false);
             }
 

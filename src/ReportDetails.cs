@@ -40,6 +40,7 @@ namespace ProtocolServer {
                 crystalReportViewer.DisplayGroupTree = false;
                 crystalReportViewer.ShowGroupTreeButton = false;
                 crystalReportViewer.ReportSource = document;
+                crystalReportViewer.Disposed += delegate { document.Close(); };
 
                 ViewerTabs(crystalReportViewer, false);
             }
@@ -107,7 +108,7 @@ namespace ProtocolServer {
             while (txtExaminerName.IndexOf("  ") != -1) {
                 txtExaminerName = txtExaminerName.Replace("  ", " ");
             }
-            arName = txtExaminerName.Split(' ');
+            arName = txtExaminerName.Trim().Split(' ');
             if (arName.Length > 0) {
                 txtExaminerFooter = arName[0];
             }

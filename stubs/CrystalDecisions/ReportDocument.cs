@@ -50,6 +50,13 @@ namespace CrystalDecisions.CrystalReports.Engine
 
         public void SetDataSource(DataTable dataTable) { dataSource = dataTable; }
 
+        public void Close()
+        {
+            reportDefinition = new ReportDefinition();
+            fileName = string.Empty;
+            dataSource = null;
+        }
+
         public void PrintToPrinter(int nCopies, bool collated, int startPageN, int endPageN)
         {
             Printer.Print(Path.GetFileNameWithoutExtension(fileName.Replace('\\', '/')), Page());
