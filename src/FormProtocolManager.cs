@@ -217,6 +217,7 @@ namespace ProtocolServer
 
                 this.SmallImageList.Images.Add(icone);
                 this.LargeImageList.Images.Add(icone);
+                icone.Dispose();    // the lists keep copies of it
 
                 this.Items.Clear();
                 ListViewItem item;

@@ -41,25 +41,31 @@ namespace ProtocolServer.Code
 
       OleDbDataReader reader = null;
       conn.Open();
-      # region Search current person in Protocol
-      foreach (DataRow row in tableSource.Rows)
+      try
       {
-        if (string.IsNullOrEmpty(row["NAME"].ToString().Trim()))
+        # region Search current person in Protocol
+        foreach (DataRow row in tableSource.Rows)
         {
-          row.Delete();
-          continue;
-        }
+          if (string.IsNullOrEmpty(row["NAME"].ToString().Trim()))
+          {
+            row.Delete();
+            continue;
+          }
 
-        if (reader != null) reader.Close();
-        # region Set Parameter
-        cmd.Parameters[0].Value = row["NAME"].ToString();
-        # endregion
+          if (reader != null) reader.Close();
+          # region Set Parameter
+          cmd.Parameters[0].Value = row["NAME"].ToString();
+          # endregion
         
-        reader = cmd.ExecuteReader();
-        tableCurrent.Load(reader);
+          reader = cmd.ExecuteReader();
+          tableCurrent.Load(reader);
+        }
+        # endregion
       }
-      # endregion
-      conn.Close();
+      finally
+      {
+        conn.Close();
+      }
       tableSource.AcceptChanges();
       
       if (tableSource.Rows.Count <= 0) throw new ApplicationException("Нечего сверять!");
