@@ -61,8 +61,11 @@ namespace ProtocolServer.Code
 
           #region Add Column
 
-          ColumnDefinition col = new ColumnDefinition();
-          ColumnDefinitions.Add(col);
+          if (ColumnDefinitions.Count < maxCol)
+          {
+            ColumnDefinition col = new ColumnDefinition();
+            ColumnDefinitions.Add(col);
+          }
 
           if (i == 0)
           {

@@ -20,6 +20,9 @@ namespace ProtocolServer.Code {
 
         public void InitAll(List<string> listNumeric, Categor categor) {
             this.listTasks = FillTasks(listNumeric, categor);
+            if (this.listTasks == null) {
+                throw new ApplicationException("Задания экзамена не найдены в базе заданий");
+            }
             this.idTasks = new List<int>();
 
             for (int i = 0; i < this.listTasks.Count; i++) {
@@ -93,7 +96,7 @@ namespace ProtocolServer.Code {
 
         public Hashtable GetTask(int index) {
             if (this.listTasks[index] == null) {
-                DbDataRecord record = GetRecordTask(index);
+                DbDataRecord record = GetRecordTask(this.idTasks[index]);
 
                 int count = record.FieldCount;
                 Hashtable task = new Hashtable();

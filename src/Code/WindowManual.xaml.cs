@@ -21,6 +21,9 @@ namespace ProtocolServer.Code
 {
     public partial class WindowManual : Window
 	{
+        // Home in progress: one page back per finished navigation, until the start of the history.
+        private bool goingHome;
+
         public WindowManual()
         {
             InitializeComponent();
@@ -43,6 +46,14 @@ namespace ProtocolServer.Code
         
         private void browse_Navigated(object sender, NavigationEventArgs e)
 		{
+            // GoBack is asynchronous: CanGoBack changes only after the navigation, so Home goes
+            // on from here, one page at a time.
+            if (goingHome && browse.CanGoBack)
+            {
+                browse.GoBack();
+                return;
+            }
+            goingHome = false;
             // Home is enabled only while there is history to go back through.
             btnBack.IsEnabled = btnHome.IsEnabled = browse.CanGoBack;
 			btnForward.IsEnabled = browse.CanGoForward;
@@ -51,10 +62,9 @@ namespace ProtocolServer.Code
 
 		private void homeButton_Click(object sender, RoutedEventArgs e)
 		{
-			while (browse.CanGoBack)
-				browse.GoBack();
-			// Called directly to refresh the button states, since the handler ignores its
-			// arguments.
+			goingHome = true;
+			// Called directly to take the first step back, or to refresh the button states at the
+			// start of the history, since the handler ignores its arguments.
 			browse_Navigated(null, null);
             browse.Focus();
 		}
@@ -268,9 +278,10 @@ namespace ProtocolServer.Code
                 subRecords = Array.FindAll(subRecords, rec => rec["task_type"].ToString().Trim() == "CD");
             }
 
-            // The old list is left in place, so listTask and subRecords stay in step.
+            // The list is emptied too, so listTask and subRecords stay in step.
             if (subRecords.Length <= 0)
             {
+                listTask.Items.Clear();
                 MessageBox.Show("Таких задач не найдено!\nВыберите другую тему или категорию", "Неверный выбор фильтров", MessageBoxButton.OK, MessageBoxImage.Warning);
                 return;
             }
