@@ -578,7 +578,7 @@ namespace SerializeServer
 	{
 		private static readonly Type[] types = {
 			typeof(DataTransport), typeof(TaskRecord), typeof(Command), typeof(Categor), typeof(ExamResult),
-			typeof(Hashtable), typeof(List<Hashtable>), typeof(IComparer), typeof(IHashCodeProvider), typeof(IEqualityComparer),
+			typeof(Hashtable), typeof(List<Hashtable>), typeof(IComparer), typeof(IHashCodeProvider),
 			typeof(DataTable), typeof(Version),                      // DataTable пишет версию своего формата
 			Type.GetType("System.UnitySerializationHolder")          // так сериализуется DBNull в полях кандидата
 		};
