@@ -70,11 +70,10 @@ namespace ProtocolServer.Code
       
       if (tableSource.Rows.Count <= 0) throw new ApplicationException("Нечего сверять!");
       # region Modify IDs
-      DataTable tableCopyCurrent = tableSource.AsEnumerable().Select(row => row).CopyToDataTable();
+      DataTable tableCopyCurrent = tableSource.AsEnumerable().CopyToDataTable();
 
       int[] IDs = tableSource.AsEnumerable()
-            .Select(row => new { row = row, index = row.Field<int>("ID") })
-            .Select(e => e.index).ToArray();
+            .Select(row => row.Field<int>("ID")).ToArray();
       
       int maxID = IDs.Max();
 
@@ -86,7 +85,7 @@ namespace ProtocolServer.Code
         DataRow rowSourceUpdated = tableCopyCurrent.NewRow();
         foreach (DataColumn col in tableCopyCurrent.Columns)
         {
-          if (col.ColumnName.ToUpper().Trim() == "ID".ToUpper())
+          if (col.ColumnName.ToUpper().Trim() == "ID")
             rowSourceUpdated[col] = (int)rowSource[col.ColumnName] + maxID;
           else
             rowSourceUpdated[col] = rowSource[col.ColumnName];
@@ -96,19 +95,18 @@ namespace ProtocolServer.Code
       }
 
       tableCurrent = tableCopyCurrent;
-      int[] tables = tableCurrent.AsEnumerable()
-            .Select(row => new { row = row, id = row.Field<int>("ID") })
-            .Select(e => e.id).ToArray();
+      int[] currentIDs = tableCurrent.AsEnumerable()
+            .Select(row => row.Field<int>("ID")).ToArray();
       tableCurrent.PrimaryKey = null;
       tableCurrent.Columns.Remove("ID");
       
-      tableCurrent.Columns.Add("ID", System.Type.GetType("System.String"));
-      for (int i = 0; i < tables.Length; i++)
+      tableCurrent.Columns.Add("ID", typeof(string));
+      for (int i = 0; i < currentIDs.Length; i++)
       {
-        if (tables[i] > maxID)
+        if (currentIDs[i] > maxID)
           tableCurrent.Rows[i]["ID"] = string.Empty;
         else
-          tableCurrent.Rows[i]["ID"] = tables[i].ToString();
+          tableCurrent.Rows[i]["ID"] = currentIDs[i].ToString();
       }
       # endregion
       
