@@ -149,7 +149,7 @@ namespace SerializeServer
 							{
 								case Command.GetExamInfo:    // Получить глобальные настройки о способе снятия экзамена
 									ht = new Hashtable();
-									ht.Add("radioExamMSKFlag".ToUpper(), radioExamMSKFlag);
+									ht.Add("RADIOEXAMMSKFLAG", radioExamMSKFlag);
 									data.HashTable = ht;
 									break;
 								case Command.GetRowCustomer: // Получить отметки для указанного ID в качестве хэш-таблицы
@@ -165,7 +165,7 @@ namespace SerializeServer
 									}
 									
 									ht = new Hashtable();
-									ht.Add("isSetResult".ToUpper(), isSetResult);
+									ht.Add("ISSETRESULT", isSetResult);
 									data.HashTable = ht;
 									break;
 								case Command.GetTask :       // Получить запись из таблицы задания в DataRow
@@ -234,7 +234,7 @@ namespace SerializeServer
 			}
 			
 			string currentFile = this.protocolForm.CurrentFile;
-			string remoteFile = data.HashTable["fileName".ToUpper()].ToString();
+			string remoteFile = data.HashTable["FILENAME"].ToString();
 			DataSet currentDS = this.protocolForm.CurrentDS;
 			DataSet resultDS = currentDS;
 			if (String.Compare(currentFile, remoteFile) != 0)      /* Сравнить имена файлов для обновления 
@@ -270,7 +270,7 @@ namespace SerializeServer
 				}
 				details.AcceptChanges();
 			}
-			bool successCategory = ! (data.Result == (ExamResult)0);    // Результат успешно / не успешно
+			bool successCategory = ! (data.Result == ExamResult.Fail);    // Результат успешно / не успешно
 			
 			customersRow["RESULT_PDD"] = string.Format("{0}{1}", successCategory ? "С" : "П" , exceptionCount);
 			{
@@ -320,7 +320,7 @@ namespace SerializeServer
 		private bool IsSetResult(DataTransport data)				// проверка записи результата
 		{
 			string currentFile = this.protocolForm.CurrentFile.Trim();
-			string remoteFile = data.HashTable["fileName".ToUpper()].ToString().Trim();
+			string remoteFile = data.HashTable["FILENAME"].ToString().Trim();
 			DataSet currentDS = this.protocolForm.CurrentDS;
 			int keyID = data.IdCustomer;
 			
@@ -406,34 +406,34 @@ namespace SerializeServer
 					connection.Open();
 					reader = command.ExecuteReader(CommandBehavior.CloseConnection);
 					
-					List<DbDataRecord> lr = new List<DbDataRecord>();   // Result type
-					foreach (DbDataRecord dataTransports in reader)
+					List<DbDataRecord> records = new List<DbDataRecord>();
+					foreach (DbDataRecord record in reader)
 					{
-						lr.Add(dataTransports);
+						records.Add(record);
 					}
 					
-					int c = lr.Count;
+					int c = records.Count;
 					if (c > 2 || c <= 0)
 					{
 						result = null;
 						break;
 					}
-					DbDataRecord dataTransport;
+					DbDataRecord taskRecord;
 					
 					if(c == 1)
 					{
-						dataTransport = lr[0];
+						taskRecord = records[0];
 					}
 					else
 					{
 						
-						dataTransport = lr.Find(delegate(DbDataRecord lst) { return lst["task_type"].ToString().ToUpper().Trim() == Enum.GetName(typeof(Categor),categor).ToUpper().Trim(); });
+						taskRecord = records.Find(delegate(DbDataRecord lst) { return lst["task_type"].ToString().ToUpper().Trim() == Enum.GetName(typeof(Categor),categor).ToUpper().Trim(); });
 					}
-					c = dataTransport.FieldCount;
+					c = taskRecord.FieldCount;
 					Hashtable ht = new Hashtable();
 					for (int q = 0; q < c; q++)
 					{
-						ht.Add(dataTransport.GetName(q).ToUpper(), dataTransport.GetValue(q));            // Hashtable
+						ht.Add(taskRecord.GetName(q).ToUpper(), taskRecord.GetValue(q));
 					}
 					
 					result.Add(ht);
@@ -519,15 +519,15 @@ namespace SerializeServer
 				{
 					result.Add(customers.Columns[i].ColumnName.ToUpper(), row[i]);
 				}
-				result.Add("fileName".ToUpper(), this.protocolForm.CurrentFile );
+				result.Add("FILENAME", this.protocolForm.CurrentFile );
 				
 				if (settings.timeoutEscFlag)
 				{
-					result.Add("TimeoutEsc".ToUpper(), settings.timeoutEsc);
+					result.Add("TIMEOUTESC", settings.timeoutEsc);
 				}
 				else
 				{
-					result.Add("TimeoutEsc".ToUpper(), 0);
+					result.Add("TIMEOUTESC", 0);
 				}
 			}
 			else
@@ -548,26 +548,26 @@ namespace SerializeServer
 			
 			myCommand.Parameters.Add(new OleDbParameter());
 			myCommand.Parameters[0].Value = id_task;
-			DbDataRecord dataTransport1 = null;
+			DbDataRecord record = null;
 			try
 			{
 				connection.Open();
 				OleDbDataReader reader = myCommand.ExecuteReader(CommandBehavior.CloseConnection);
-				foreach (DbDataRecord dataTransports in reader)
+				foreach (DbDataRecord rec in reader)
 				{
-					dataTransport1 = dataTransports;
+					record = rec;
 				}
 			}
 			catch
 			{ // Записи не существует
-				dataTransport1 = null;
+				record = null;
 			}
 			finally
 			{
 				connection.Close();
 			}
 			
-			return( dataTransport1 );
+			return( record );
 		}
 	}
 	
