@@ -499,11 +499,11 @@ namespace ProtocolServer.Code
             System.Windows.Documents.Bold bold = new System.Windows.Documents.Bold(r);
             bold.Foreground = System.Windows.Media.Brushes.Red;
             comment.Inlines.Add(bold);
-            comment.Inlines.Add("  " + record["comment".ToUpper()].ToString());
+            comment.Inlines.Add("  " + record["COMMENT"].ToString());
             comment.Inlines.Add(new System.Windows.Documents.LineBreak());
             comment.Inlines.Add(new System.Windows.Documents.LineBreak());
 
-            r = new System.Windows.Documents.Run("Правильный ответ: " + record["right".ToUpper()].ToString());
+            r = new System.Windows.Documents.Run("Правильный ответ: " + record["RIGHT"].ToString());
             bold = new System.Windows.Documents.Bold(r);
             bold.Foreground = System.Windows.Media.Brushes.Green;
             comment.Inlines.Add(bold);
@@ -677,20 +677,14 @@ namespace ProtocolServer.Code
 	}
 	
 	/// <summary>
-	/// Orders by subject, then by num, then AB before CD. The card and number fields are read but
-	/// do not affect the order.
+	/// Orders by subject, then by num, then AB before CD.
 	/// </summary>
 	class ComparerThemeTicketQuery : IComparer<DbDataRecord>
 	{
 		public int Compare(DbDataRecord x, DbDataRecord y)
 		{
 			string typeA = x["task_type"].ToString();
-			int cardA = Convert.ToInt32(x["card"]);
-			int numberInCardA = Convert.ToInt32(x["numbers_in_card"]);
-			
 			string typeB = y["task_type"].ToString();
-			int cardB = Convert.ToInt32(y["card"]);
-			int numberInCardB = Convert.ToInt32(y["numbers_in_card"]);
 			
 			int subjectA = Convert.ToInt32(x["id_subject"]);			
 			int subjectB = Convert.ToInt32(y["id_subject"]);
@@ -735,8 +729,6 @@ namespace ProtocolServer.Code
 			
 			int subjectA = Convert.ToInt32(x["id_subject"]);			
 			int subjectB = Convert.ToInt32(y["id_subject"]);
-			int numA = Convert.ToInt32(x["num"]);
-			int numB = Convert.ToInt32(y["num"]);
 			
 			if (subjectA < subjectB)
 				return -1;
