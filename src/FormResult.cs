@@ -41,7 +41,6 @@ namespace ProtocolServer
             this.Width = this.settings.formResultWidth;
             this.Height = this.settings.formResultHeight;
 
-            DataGridView dataGridView = this.dataGridView;
             dataGridView.Dock = DockStyle.Fill;
             dataGridView.ReadOnly = true;
             dataGridView.ScrollBars = ScrollBars.Horizontal;

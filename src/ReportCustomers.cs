@@ -108,22 +108,22 @@ namespace ProtocolServer
                         switch (reportObject.Name)
                         {
                             case "reportNumber":
-                                ((reportObject as TextObject)).Text = settings.reportNumber;
+                                (reportObject as TextObject).Text = settings.reportNumber;
                                 break;
                             case "reportDate":
-                                ((reportObject as TextObject)).Text = settings.reportDate;
+                                (reportObject as TextObject).Text = settings.reportDate;
                                 break;
                             case "reportOwner":
-                                ((reportObject as TextObject)).Text = settings.reportOwner;
+                                (reportObject as TextObject).Text = settings.reportOwner;
                                 break;
                             case "reportExaminer":
                                 // Post "A", rank "B" and examiner "C" give "/ A, B, C /".
                                 string examiner = String.Format("/ {0}, {1}, {2} /", 
                                     settings.reportPost, settings.reportRank, settings.reportExaminer);
-                                ((reportObject as TextObject)).Text = examiner;
+                                (reportObject as TextObject).Text = examiner;
                                 break;
                             case "reportSchool":
-                                ((reportObject as TextObject)).Text = settings.reportSchool;
+                                (reportObject as TextObject).Text = settings.reportSchool;
                                 break;
                         }
                     }
@@ -137,7 +137,6 @@ namespace ProtocolServer
         /// </summary>
         private void ViewerTabs(CrystalReportViewer viewer, bool visible)
         {
-            int count = viewer.Controls.Count;
             foreach (Control control in viewer.Controls)
             {
                 if (control is PageView)
