@@ -38,10 +38,7 @@ namespace ProtocolServer
     {
         public int Compare(FileInfo x, FileInfo y)
         {
-            string xF = x.Name;
-            string yF = y.Name;
-            int result = xF.CompareTo(yF);
-            return result;
+            return x.Name.CompareTo(y.Name);
         }
     }
 
@@ -196,28 +193,28 @@ namespace ProtocolServer
                 // отсортировать по имени файла, а не по расширению
                 System.Array.Sort(infos, (x, y) => { return String.Compare(x.Name, y.Name); });
 
-                Icon icone;
+                Icon icon;
                 // The mask selects the icon; every row shares image 0, so the lists are cleared
                 // and get exactly one image.
                 if (extension.ToLower() == "*.zpr")
                 {
-                    icone = new Icon(GetType(), "FileManager.HOMER_NE.ICO");
+                    icon = new Icon(GetType(), "FileManager.HOMER_NE.ICO");
                 }
                 else if (extension.ToLower() == "*.otv")
                 {
-                    icone = new Icon(GetType(), "FileManager.WO_MYCOM.ICO");
+                    icon = new Icon(GetType(), "FileManager.WO_MYCOM.ICO");
                 }
                 else
                 {
-                    icone = new Icon(GetType(), "FileManager.3.ICO");
+                    icon = new Icon(GetType(), "FileManager.3.ICO");
                 }          
 
                 this.SmallImageList.Images.Clear();
                 this.LargeImageList.Images.Clear();
 
-                this.SmallImageList.Images.Add(icone);
-                this.LargeImageList.Images.Add(icone);
-                icone.Dispose();    // the lists keep copies of it
+                this.SmallImageList.Images.Add(icon);
+                this.LargeImageList.Images.Add(icon);
+                icon.Dispose();    // the lists keep copies of it
 
                 this.Items.Clear();
                 ListViewItem item;

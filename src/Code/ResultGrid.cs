@@ -127,7 +127,7 @@ namespace ProtocolServer.Code
       textBlock.FontSize = textSize;
       textBlock.FontWeight = textBold;
     }
-    public void FillItem(int index, string question, string userAnaswer, string correctAnswer)
+    public void FillItem(int index, string question, string userAnswer, string correctAnswer)
     {
       borderColor = Brushes.Gold;
       textBold = FontWeights.Regular;
@@ -138,7 +138,7 @@ namespace ProtocolServer.Code
       Border border = null;
       TextBlock textBlock = null;
 
-      if (userAnaswer == correctAnswer)
+      if (userAnswer == correctAnswer)
       {
         backgroundColor = new SolidColorBrush(Color.FromRgb(186, 255, 69));
         textColor = Brushes.Black;
@@ -164,8 +164,8 @@ namespace ProtocolServer.Code
           case 0: textBlock.Text = ticket; break;
           case 1: textBlock.Text = number; break;
           case 2: 
-            if(userAnaswer != "0")
-              textBlock.Text = userAnaswer;
+            if(userAnswer != "0")
+              textBlock.Text = userAnswer;
             else
               textBlock.Text = string.Empty;
             break;
